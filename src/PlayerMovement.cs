@@ -62,8 +62,9 @@ public class PlayerMovement : MonoBehaviour
         }
 
 
-        // startMovement is always false during Awake, so this returns here and the savepoint
-        // placement below does not run from Awake.
+        // startMovement is true here only when GManager's Awake, which runs first, has already
+        // started the player: on a reload or in Song2. Only then is the player placed at the
+        // savepoint below; a fresh Song1 returns here and waits for the splash screen.
         if (!startMovement)
         {
             return; // Movement hasn't started yet
@@ -149,7 +150,9 @@ public class PlayerMovement : MonoBehaviour
                 {
                     return;
                 }
-                if (leftTransform.position.x >= 3.64f)
+                // The outer right lane sums to 3.6399998 in floats, so the limit sits 0.01 inside it
+                // as the left one does.
+                if (leftTransform.position.x >= 3.63f)
                 {
                     return;
                 }
