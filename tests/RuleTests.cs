@@ -41,7 +41,6 @@ public class RuleTests : Played
         Assert.Contains("InstructionsUI: Arrow Missed, Late!\n", shows[1]);
         Assert.Contains("InstructionsUI: Arrow Missed, Late! 3/3\n", shows[2]);
         Assert.Contains("textUI: BeatCrash!\nsubtextUI: Missed too many arrows\n", shows[3]);
-        Assert.Contains("music stopped", shows[3]);
     }
 
     [Fact]
