@@ -261,7 +261,7 @@ public class Game
         Console.WriteLine($"camera z {N(camera.transform.position.z)} {(camera.isFollowing ? "following" : "not following")}, panel z {N(scene["Panel"].transform.position.z)}");
         var f = RenderSettings.fogColor;
         Console.WriteLine($"fog {(RenderSettings.fog ? "on" : "off")}, density {N(RenderSettings.fogDensity)}, colour {N(f.r)} {N(f.g)} {N(f.b)} {N(f.a)}");
-        foreach (string name in animated.Where(name => scene[name].GetComponent<Animator>().playing != null))
+        foreach (string name in animated.Where(name => scene[name].GetComponent<Animator>().enabled && scene[name].GetComponent<Animator>().playing != null))
         {
             Console.WriteLine($"{name} plays {scene[name].GetComponent<Animator>().playing}");
         }

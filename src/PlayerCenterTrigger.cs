@@ -109,15 +109,15 @@ public class PlayerCenterTrigger : MonoBehaviour
             panelB.GetComponent<Animator>().Play("PanelPullback");
         }
         else if (collider.gameObject.tag == "FogOff") RenderSettings.fog = false;
-        else if (collider.gameObject.tag == "FogColorBlack") { RenderSettings.fog = false; }
+        else if (collider.gameObject.tag == "FogColorBlack") { RenderSettings.fogColor = new Color(0f, 0f, 0f, 1f); }
         else if (collider.gameObject.tag == "ShipAnimationTrigger") {
             childShipsRight.GetComponent<Animator>().Play("ChildShipsRight");
             childShipsLeft.GetComponent<Animator>().Play("ChildShipsLeft"); ;
         }
         else if(collider.gameObject.tag == "ShipAnimationStop")
         {
-            childShipsRight.GetComponent<Animator>().StopPlayback();
-            childShipsLeft.GetComponent<Animator>().StopPlayback();
+            childShipsRight.GetComponent<Animator>().enabled = false;
+            childShipsLeft.GetComponent<Animator>().enabled = false;
         }
         else if (collider.gameObject.tag == "Song2Beatsync1")
         {

@@ -52,11 +52,11 @@ namespace UnityEngine
 
     public class Animator : Component
     {
-        /// <summary>The state it plays, for the screen; null when stopped.</summary>
+        /// <summary>The state it plays, for the screen; it runs only while the animator is enabled.</summary>
         public string playing { get; private set; }
+        public bool enabled = true;
 
         public void Play(string stateName) => playing = stateName;
-        public void StopPlayback() => playing = null;
     }
 
     /// <summary>Plays nothing aloud; its time runs on by each frame while it plays.</summary>

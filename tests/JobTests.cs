@@ -200,6 +200,6 @@ public class JobTests : Played
         Assert.Equal(Number(shows[1], "camera z"), Number(shows[2], "camera z"));
         Assert.Equal(Number(shows[1], "panel z"), Number(shows[2], "panel z"));
         Assert.Contains("fog off", shows[3]);
-        Assert.Contains("fog off", shows[4]);
+        Assert.Contains("fog on, density 0.02, colour 0 0 0 1", shows[4]);
     }
 }
