@@ -66,24 +66,23 @@ public class Music : MonoBehaviour
         CheerSound.Play();
     }
 
-    public void syncSong(float milliseconds)
+    public void syncSong(float seconds)
     {
         Musicfile.volume = 0.22f; // magic number here - proper volume
-        // Despite the name, AudioSource.time is in seconds.
-        Musicfile.time = milliseconds;
+        Musicfile.time = seconds;
     }
 
-    public void checkSyncSong(float milliseconds)
+    public void checkSyncSong(float seconds)
     {
         // Current song position
-        float sheetNumber = Musicfile.time;
+        float songPosition = Musicfile.time;
 
        
         // Resyncs only when the drift is over 0.3 s either way; smaller drift is left alone to
         // avoid audible jumps.
-        if (sheetNumber > milliseconds && sheetNumber - milliseconds > .3f || sheetNumber < milliseconds && milliseconds - sheetNumber > .3f)
+        if (songPosition > seconds && songPosition - seconds > .3f || songPosition < seconds && seconds - songPosition > .3f)
         {
-            Musicfile.time = milliseconds;
+            Musicfile.time = seconds;
             Musicfile.volume = 0.22f; // magic number here - proper volume
         }
 
