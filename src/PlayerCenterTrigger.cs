@@ -61,7 +61,7 @@ public class PlayerCenterTrigger : MonoBehaviour
             FindObjectOfType<Music>().startMusic();
             FindObjectOfType<GManager>().InitialText();
             // Missed arrows are forgiven from the moment the music starts until an "ArrowTrigger"
-            // is passed, where line 88 turns forgiveness off.
+            // is passed, where the ArrowTrigger branch below turns forgiveness off.
             FindObjectOfType<GManager>().setForgivenessMissedArrows(true);
         }
         else if (collider.gameObject.tag == "Sync1")
@@ -112,7 +112,7 @@ public class PlayerCenterTrigger : MonoBehaviour
         else if (collider.gameObject.tag == "FogColorBlack") { RenderSettings.fogColor = new Color(0f, 0f, 0f, 1f); }
         else if (collider.gameObject.tag == "ShipAnimationTrigger") {
             childShipsRight.GetComponent<Animator>().Play("ChildShipsRight");
-            childShipsLeft.GetComponent<Animator>().Play("ChildShipsLeft"); ;
+            childShipsLeft.GetComponent<Animator>().Play("ChildShipsLeft");
         }
         else if(collider.gameObject.tag == "ShipAnimationStop")
         {
@@ -177,7 +177,7 @@ public class PlayerCenterTrigger : MonoBehaviour
 
     private void resetColor()
     {
-        // This is the idle colour: light grey at 0.3 alpha. The hit colour above uses 0.8 alpha.
+        // This is the idle colour: light grey at 0.3 alpha. The hit colour below uses 0.8 alpha.
         centerMaterial.SetColor("_Color", new Color(0.78f, 0.78f, 0.78f, 0.3f));
     }
 
