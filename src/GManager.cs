@@ -71,7 +71,7 @@ public class GManager : MonoBehaviour
     private void Awake() {
 
         // Runs start of each level 
-        // Default to Song1 if options is null
+        // Default to Song1 if currentScene is null
         if (currentScene == null)
         {
             // Only Song1 shows the splash screen; any other scene is treated as Song2 and starts

@@ -2,12 +2,12 @@ using UnityEngine;
 using UnityEngine.SceneManagement; // Needed to find starting scene
 
 /// <summary>
-/// Moves the three linked pieces forward at a constant speed and sideways in fixed steps of 2.9
+/// Moves the three linked pieces forward at a constant speed and sideways in fixed steps of 3
 /// units.
 /// </summary>
 public class PlayerMovement : MonoBehaviour
 {
-    // Game extentities
+    // Game entities
     [SerializeField]
     Rigidbody leftRb;
     [SerializeField]
